@@ -91,7 +91,7 @@ namespace SimplePhotoTagger
 			{
 				currentPos++; // clamp to first picture in folder
 			}
-			if (currentPos >= imageFiles.Count)
+			if (imageFiles.Count == 0)
 			{
 				return null; // no pictures in folder
 			}
