@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 
 namespace ImageLoader2
 {
@@ -38,9 +39,7 @@ namespace ImageLoader2
 				{
 					imageFile.ImageTag.Comment = caption;
 				}
-				string[] keywords = new string[data.Keywords.Count];
-				data.Keywords.CopyTo(keywords, 0);
-				imageFile.ImageTag.Keywords = keywords;
+				imageFile.ImageTag.Keywords = data.Keywords.ToArray();
 				imageFile.Save();
 			}
 			return ReadTags(data.FileName);
