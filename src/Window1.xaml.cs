@@ -227,7 +227,10 @@ namespace SimplePhotoTagger
 
 		void ButtonRemoveKeywordFromImage_Click(object sender, RoutedEventArgs e)
 		{
-			CurrentImageData.Keywords.Remove((string)ListBoxKeywordsInImage.SelectedItem);
+			if (CurrentImageData != null)
+			{
+				CurrentImageData.Keywords.Remove((string)ListBoxKeywordsInImage.SelectedItem);
+			}
 			TextBoxCaption.Focus();
 		}
 
@@ -260,7 +263,7 @@ namespace SimplePhotoTagger
 				return;
 			}
 			string keyword = (string)ListBoxKeywordsStored.SelectedItem;
-			if (!CurrentImageData.Keywords.Contains(keyword))
+			if (CurrentImageData != null && !CurrentImageData.Keywords.Contains(keyword))
 			{
 				CurrentImageData.Keywords.Add(keyword);
 			}
@@ -281,6 +284,10 @@ namespace SimplePhotoTagger
 
 		void ButtonNoExistingCaption_Click(object sender, RoutedEventArgs e)
 		{
+			if (ImageFileCollector == null)
+			{
+				return; // before user has selected a folder
+			}
 			ImageFileCollector.RemoveImagesWithMetadata();
 			SetPicturesFoundText();
 			// now grab the first picture
@@ -435,7 +442,7 @@ namespace SimplePhotoTagger
 				{
 					// previous or next directory
 					// current directory is LastFolder
-					DirectoryInfo di = Directory.GetParent(defaultSettings.LastFolder);
+					DirectoryInfo di = Directory.Exists(defaultSettings.LastFolder) ? Directory.GetParent(defaultSettings.LastFolder) : null;
 					if (di != null)
 					{
 						DirectoryInfo[] dirsInfo = di.GetDirectories();
@@ -469,7 +476,7 @@ namespace SimplePhotoTagger
 				if (e.Key == Key.U)
 				{
 					// we are the current one, get the parent, go there
-					DirectoryInfo di = Directory.GetParent(defaultSettings.LastFolder);
+					DirectoryInfo di = defaultSettings.LastFolder.Length > 0 ? Directory.GetParent(defaultSettings.LastFolder) : null;
 					if (di != null)
 					{
 						string folder = di.FullName;
@@ -480,7 +487,7 @@ namespace SimplePhotoTagger
 				if (e.Key == Key.D)
 				{
 					// current directory is LastFolder
-					string[] dirsInfo = Directory.GetDirectories(defaultSettings.LastFolder);
+					string[] dirsInfo = Directory.Exists(defaultSettings.LastFolder) ? Directory.GetDirectories(defaultSettings.LastFolder) : new string[0];
 					if (dirsInfo.GetLength(0) > 0)
 					{
 						LoadFolder(dirsInfo[0]);
@@ -494,7 +501,7 @@ namespace SimplePhotoTagger
 				if (e.Key == Key.G)
 				{
 					// next n images, stop at end if at end
-					while (ButtonNextPicture.IsEnabled)
+					while (ImageFileCollector != null && ButtonNextPicture.IsEnabled)
 					{
 						RetagCurrentImage();
 						GoNextImage();
@@ -511,7 +518,7 @@ namespace SimplePhotoTagger
 				return;
 			}
 			// apply current stuff to all the other images
-			string newCaption = CurrentImageData.Comments[0];
+			string newCaption = CurrentImageData.Comments.Count > 0 ? CurrentImageData.Comments[0] : string.Empty;
 			// make sure the keywords are right, too
 			ImageData newImgData = tl.SetAllComments(CurrentImageData, newCaption);
 			ImageFileCollector.SetCurrentImageData(newImgData);

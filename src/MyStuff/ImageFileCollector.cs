@@ -89,7 +89,7 @@ namespace SimplePhotoTagger
 			currentPos--;
 			if (currentPos < 0)
 			{
-				currentPos++; // clamp to first picture in folder
+				currentPos = Math.Min(0, imageFiles.Count - 1); // clamp to first picture in folder, none in an empty one
 			}
 			if (imageFiles.Count == 0)
 			{
