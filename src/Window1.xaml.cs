@@ -59,26 +59,26 @@ namespace SimplePhotoTagger
 			Version thisVersion = Assembly.GetExecutingAssembly().GetName().Version;
 
 			defaultSettings = Settings.Default;
-			object result = null;
+			object previousLastFolder = null;
 			try {
-				result = defaultSettings.GetPreviousVersion("LastFolder");
+				previousLastFolder = defaultSettings.GetPreviousVersion("LastFolder");
 			}
 			catch (System.Configuration.SettingsPropertyNotFoundException)
 			{
 				// this is to be expected, April 2010 version of SPT will not have previous version stuff stored
 			}
-			if (result != null)
+			if (previousLastFolder != null)
 			{
 				// try to get last ran version from config file
-				object result1 = null;
+				object previousLastRunVersion = null;
 				try {
-					result1 = defaultSettings.GetPreviousVersion("LastRunVersion");
+					previousLastRunVersion = defaultSettings.GetPreviousVersion("LastRunVersion");
 				}
 				catch (System.Configuration.SettingsPropertyNotFoundException)
 				{
 					// this is to be expected, May 2011 version of SPT will not have LastRunVersion in stored properties
 				}
-				string lastRanVersionString = result1 as string;
+				string lastRanVersionString = previousLastRunVersion as string;
 				if (lastRanVersionString == null)
 				{
 					// can't find the last saved version number, recent, but not the
@@ -487,10 +487,10 @@ namespace SimplePhotoTagger
 				if (e.Key == Key.D)
 				{
 					// current directory is LastFolder
-					string[] dirsInfo = Directory.Exists(defaultSettings.LastFolder) ? Directory.GetDirectories(defaultSettings.LastFolder) : new string[0];
-					if (dirsInfo.GetLength(0) > 0)
+					string[] subfolders = Directory.Exists(defaultSettings.LastFolder) ? Directory.GetDirectories(defaultSettings.LastFolder) : new string[0];
+					if (subfolders.GetLength(0) > 0)
 					{
-						LoadFolder(dirsInfo[0]);
+						LoadFolder(subfolders[0]);
 					}
 					e.Handled = true;
 				}
