@@ -319,8 +319,7 @@ namespace SimplePhotoTagger
 				{
 					fbd.SelectedPath = Environment.GetFolderPath(Environment.SpecialFolder.MyPictures);
 				}
-				DialogResult result = fbd.ShowDialog();
-				if (result == System.Windows.Forms.DialogResult.OK)
+				if (fbd.ShowDialog() == System.Windows.Forms.DialogResult.OK)
 				{
 					LoadFolder(fbd.SelectedPath);
 					defaultSettings.Save();
@@ -461,13 +460,11 @@ namespace SimplePhotoTagger
 						{
 							if (e.Key == Key.P && index > 0)
 							{
-								string folder = dirsInfo[index - 1].FullName;
-								LoadFolder(folder);
+								LoadFolder(dirsInfo[index - 1].FullName);
 							}
 							if (e.Key == Key.N && index < dirsInfo.GetLength(0) - 1)
 							{
-								string folder = dirsInfo[index + 1].FullName;
-								LoadFolder(folder);
+								LoadFolder(dirsInfo[index + 1].FullName);
 							}
 						}
 					}
@@ -479,8 +476,7 @@ namespace SimplePhotoTagger
 					DirectoryInfo di = defaultSettings.LastFolder.Length > 0 ? Directory.GetParent(defaultSettings.LastFolder) : null;
 					if (di != null)
 					{
-						string folder = di.FullName;
-						LoadFolder(folder);
+						LoadFolder(di.FullName);
 					}
 					e.Handled = true;
 				}
@@ -570,8 +566,7 @@ namespace SimplePhotoTagger
 		void Window1_Closing(object sender, System.ComponentModel.CancelEventArgs e)
 		{
 			// save where the user wants the window to be
-			Rect winpos = new Rect(Left, Top, Width, Height);
-			defaultSettings.LastWindowPos = winpos;
+			defaultSettings.LastWindowPos = new Rect(Left, Top, Width, Height);
 			defaultSettings.Save();
 		}
 
